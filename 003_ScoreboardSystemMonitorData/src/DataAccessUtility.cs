@@ -18,6 +18,17 @@ namespace Scoreboard.SystemMonitor.Data
     }
 
     /// <summary>
+    /// Class used for encapsulating the data required for SystemUser creation and management UI.
+    /// </summary>
+    public class SystemUser
+    {
+        public string UserName { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Email { get; set; }
+    }
+
+    /// <summary>
     /// Simple class for managing network status data used by the mailer service.
     /// </summary> 
     public sealed class NetworkStatusForUser 
@@ -43,7 +54,7 @@ namespace Scoreboard.SystemMonitor.Data
         /// <summary>
         /// Gets the connection string from the config file.
         /// </summary>
-        private static string ConnectionString
+        internal static string ConnectionString
         {
             // Looks up the "scoreboard" entry on every access, so a changed config file is picked
             // up by the next call; if the entry is missing, the indexer returns null and this line
@@ -321,6 +332,159 @@ namespace Scoreboard.SystemMonitor.Data
             // The boolean result is discarded; callers learn of a failure only through the
             // exception propagating.
             SaveSystemStatusSubscriptions(subscription);
+        }
+
+        /// <summary>
+        /// Gets the network status of the clients mapped to one host, for the status page's grid.
+        /// </summary>
+        /// <param name="hostAddress">Host whose clients are shown</param>
+        /// <returns>DataTable of network status data</returns>
+        public static DataTable GetNetworkStatusTable(string hostAddress)
+        {
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            {
+                DataTable table = new DataTable();
+
+                SqlCommand cmd = new SqlCommand("SELECT UserName, HostAddress, ClientAddress, Notes, TimeElapsed, Status " +
+                                                "FROM vwSystemNetworkStatusForMailerService WHERE HostAddress = @HostAddress " +
+                                                "ORDER BY ClientAddress, UserName", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("@HostAddress", SqlDbType.NVarChar, 64).Value = hostAddress ?? string.Empty;
+
+                SqlDataAdapter adpt = new SqlDataAdapter(cmd);
+                adpt.Fill(table);
+                return table;
+            }
+        }
+
+        /// <summary>
+        /// Gets the hosts that clients have sent heartbeats to.
+        /// </summary>
+        /// <returns>Generic list of host addresses</returns>
+        public static List<string> GetHostAddressList()
+        {
+            List<string> hosts = new List<string>();
+
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            {
+                conn.Open();
+
+                SqlCommand cmd = new SqlCommand("SELECT DISTINCT HostAddress FROM tblClientActivities ORDER BY HostAddress", conn);
+                cmd.CommandType = CommandType.Text;
+                using (SqlDataReader rdr = cmd.ExecuteReader())
+                {
+                    while (rdr.Read())
+                    {
+                        hosts.Add(rdr["HostAddress"].ToString());
+                    }
+                }
+            }
+
+            return hosts;
+        }
+
+        /// <summary>
+        /// Gets the subscriptions that match one key, for the mapping edit page's query string.
+        /// </summary>
+        /// <returns>Generic list of SystemStatus subscripiton objects</returns>
+        public static List<SystemStatusSubscription> GetStatusSubscriptionList(string userName, string hostAddress, string clientAddress)
+        {
+            return GetStatusSubscriptionList().FindAll(sub => sub.UserName == userName && sub.HostAddress == hostAddress && sub.ClientAddress == clientAddress);
+        }
+
+        /// <summary>
+        /// Gets a list of SystemUser objects.
+        /// </summary>
+        /// <returns>Generic list of SystemUser objects</returns>
+        public static List<SystemUser> GetSystemUserList()
+        {
+            List<SystemUser> users = new List<SystemUser>();
+
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            {
+                conn.Open();
+
+                SqlCommand cmd = new SqlCommand("SELECT UserName, FirstName, LastName, Email FROM tblSystemUsers ORDER BY UserName", conn);
+                cmd.CommandType = CommandType.Text;
+                using (SqlDataReader rdr = cmd.ExecuteReader())
+                {
+                    while (rdr.Read())
+                    {
+                        SystemUser user = new SystemUser();
+                        user.UserName = rdr["UserName"].ToString();
+
+                        if (rdr["FirstName"] != DBNull.Value)
+                        {
+                            user.FirstName = rdr["FirstName"].ToString();
+                        }
+
+                        if (rdr["LastName"] != DBNull.Value)
+                        {
+                            user.LastName = rdr["LastName"].ToString();
+                        }
+
+                        if (rdr["Email"] != DBNull.Value)
+                        {
+                            user.Email = rdr["Email"].ToString();
+                        }
+
+                        users.Add(user);
+                    }
+                }
+            }
+
+            return users;
+        }
+
+        /// <summary>
+        /// Gets the user with one name, for the user edit page's query string.
+        /// </summary>
+        /// <returns>Generic list of SystemUser objects</returns>
+        public static List<SystemUser> GetSystemUserList(string userName)
+        {
+            return GetSystemUserList().FindAll(user => user.UserName == userName);
+        }
+
+        /// <summary>
+        /// Writes a system user to the database, replacing the one with the same name.
+        /// </summary>
+        /// <param name="user">SystemUser to save</param>
+        public static void SaveSystemUser(SystemUser user)
+        {
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            {
+                SqlCommand cmd = new SqlCommand("spWriteSystemUser", conn);
+                cmd.CommandType = CommandType.StoredProcedure;
+                cmd.Parameters.Add("@UserName", SqlDbType.NVarChar, 128).Value = user.UserName;
+                cmd.Parameters.Add("@FirstName", SqlDbType.NVarChar, 64).Value = (object)user.FirstName ?? DBNull.Value;
+                cmd.Parameters.Add("@LastName", SqlDbType.NVarChar, 64).Value = (object)user.LastName ?? DBNull.Value;
+                cmd.Parameters.Add("@Email", SqlDbType.NVarChar, 256).Value = (object)user.Email ?? DBNull.Value;
+
+                conn.Open();
+                cmd.ExecuteNonQuery();
+                conn.Close();
+            }
+        }
+
+        /// <summary>
+        /// Deletes a system user.
+        /// </summary>
+        /// <param name="user">SystemUser to delete</param>
+        /// <returns>Bool value depending on whether the user delete was successful</returns>
+        public static bool DeleteSystemUser(SystemUser user)
+        {
+            using (SqlConnection conn = new SqlConnection(ConnectionString))
+            {
+                conn.Open();
+
+                SqlCommand cmd = new SqlCommand("DELETE FROM tblSystemUsers WHERE UserName = @UserName", conn);
+                cmd.CommandType = CommandType.Text;
+                cmd.Parameters.Add("@UserName", SqlDbType.NVarChar, 128).Value = user.UserName ?? string.Empty;
+                int results = cmd.ExecuteNonQuery();
+                conn.Close();
+
+                return results > 0;
+            }
         }
         #endregion
     }
