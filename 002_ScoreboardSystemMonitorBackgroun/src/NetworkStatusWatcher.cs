@@ -19,8 +19,8 @@ namespace Scoreboard.SystemMonitor.BackgroundService
         private const int SENTBOX_PURGE_INTERVAL_MINUTE = 30;
         private const int SENTBOX_ITEM_RETENTION_MINUTE = 60;
         /// <summary>
-        /// 30 minutes: the alive notice is written only when a loop gap exceeds this, so it depends
-        /// on the loop interval.
+        /// 30 minutes: the alive notice is written once this much time has passed since the last
+        /// one (or the start).
         /// </summary>
         private const int REPORT_INTERVAL_MSECS = 30 * 60 * 1000;
 
@@ -84,9 +84,8 @@ namespace Scoreboard.SystemMonitor.BackgroundService
             mailer = new Mailer(SenderEmail, SenderDisplayName, SmtpHostAddress, SmtpCredential, SmtpUserName, SmtpPassword);
 
             sentbox = new MailerSentBox();
-            // TimeSpan.FromHours receives the minute constant, so entries are kept 60 hours, not
-            // 60 minutes; a repeat alarm is suppressed for about that long.
-            sentbox.EnableAutoPurge(SENTBOX_PURGE_INTERVAL_MINUTE, TimeSpan.FromHours(SENTBOX_ITEM_RETENTION_MINUTE));
+            // Entries are kept 60 minutes; a repeat alarm is suppressed for about that long.
+            sentbox.EnableAutoPurge(SENTBOX_PURGE_INTERVAL_MINUTE, TimeSpan.FromMinutes(SENTBOX_ITEM_RETENTION_MINUTE));
 
             // Setups a thead which can work in background - listening to logging data, and sending mails
             thread = new Thread(WorkHandler);
@@ -143,7 +142,7 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                                 // This is the recipient's display name, not the address; the
                                 // address is host.Email.
                                 string recipient = string.Format("{0} {1}", host.FirstName, host.Lastname);
-                                string subject = "System Network Alert";
+                                string subject = cfg.EmailAlertSubject;
                                 string content = string.Format("Host {0} is not receiving status updates from {1}", host.HostAddress, host.ClientAddress);
 
                                 // Hosts without an email address are skipped and nothing is
@@ -168,14 +167,13 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                         }
                     }
 
-                    // lastLoopTime is refreshed every loop, so with a 3-minute period the gap
-                    // never passes 30 minutes and no alive notice is written.
+                    // lastLoopTime is refreshed only by the alive notice, so one is written every
+                    // 30 minutes whatever the loop period.
                     if ((DateTime.Now - lastLoopTime).TotalMilliseconds > REPORT_INTERVAL_MSECS)
                     {
                         ReportAliveStatus();
+                        lastLoopTime = DateTime.Now;
                     }
-
-                    lastLoopTime = DateTime.Now;
 
                     Thread.Sleep(timerPeriod);
                 }
