@@ -53,7 +53,7 @@ start_web() {
 }
 
 start_smtp() {
-    mkdir -p "$RUN/maildir"
+    mkdir -p "$RUN/maildir/cur" "$RUN/maildir/new" "$RUN/maildir/tmp"
     background smtp /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox "$RUN/maildir"
     wait_port 25
 }
