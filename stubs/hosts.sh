@@ -47,9 +47,9 @@ start_db() {
 start_web() {
     background fastcgi-site fastcgi-mono-server4 "/applications=/:$ROOT/004_ScoreboardSystemMonitorWeb/src" /socket=tcp:127.0.0.1:9080
     background fastcgi-service fastcgi-mono-server4 "/applications=/:$ROOT/001_ScoreboardSystemMonitorWebServic/src" /socket=tcp:127.0.0.1:9081
+    wait_port 9080
+    wait_port 9081
     nginx -p "$ROOT/" -c stubs/nginx.conf
-    wait_port 8080
-    wait_port 8081
 }
 
 start_smtp() {
