@@ -2,14 +2,15 @@
 # Starts and stops the stand-ins for the hosts this machine lacks (see README):
 #   bash stubs/hosts.sh start [db] [web] [smtp]   (default: db web)
 #   bash stubs/hosts.sh stop
-# db: Debian's PostgreSQL cluster with the scoreboard database and schema, and the TDS stand-in
-# on 127.0.0.1:1433; web: mono-fastcgi-server4 behind nginx (site 127.0.0.1:8080, web service
-# 127.0.0.1:8081); smtp: aiosmtpd on 127.0.0.1:25, storing mails in $RUN/maildir.
+# db: Debian's PostgreSQL cluster with the database $SCOREBOARD_DB (default scoreboard) and its
+# schema, and the TDS stand-in on 127.0.0.1:1433; web: mono-fastcgi-server4 behind nginx (site
+# 127.0.0.1:8080, web service 127.0.0.1:8081); smtp: aiosmtpd on 127.0.0.1:25, storing mails in $RUN/maildir.
 # Logs, pid files and the event log go to $RUN (/tmp/scoreboard). Build first: dotnet build.
 set -eu
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
 RUN=/tmp/scoreboard
-PG="Host=127.0.0.1;Username=scoreboard;Password=scoreboard;Database=scoreboard"
+DB=${SCOREBOARD_DB:-scoreboard}
+PG="Host=127.0.0.1;Username=scoreboard;Password=scoreboard;Database=$DB"
 mkdir -p "$RUN"
 
 background() { # name, command...
@@ -29,15 +30,16 @@ wait_port() {
 
 start_db() {
     local cluster
+    [ -n "$(pg_lsclusters -h)" ] || pg_createcluster "$(ls /usr/lib/postgresql | sort -n | tail -n 1)" main
     cluster=$(pg_lsclusters -h | head -n 1 | awk '{print $1 " " $2}')
     pg_ctlcluster $cluster start 2>/dev/null || true
     wait_port 5432
     if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_roles WHERE rolname = 'scoreboard'\"" | grep -q 1; then
         su postgres -c "psql -qc \"CREATE ROLE scoreboard LOGIN PASSWORD 'scoreboard'\""
     fi
-    if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'scoreboard'\"" | grep -q 1; then
-        su postgres -c "createdb -O scoreboard scoreboard"
-        PGPASSWORD=scoreboard psql -q -h 127.0.0.1 -U scoreboard -d scoreboard -v ON_ERROR_STOP=1 \
+    if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = '$DB'\"" | grep -q 1; then
+        su postgres -c "createdb -O scoreboard $DB"
+        PGPASSWORD=scoreboard psql -q -h 127.0.0.1 -U scoreboard -d "$DB" -v ON_ERROR_STOP=1 \
             -f "$ROOT/003_ScoreboardSystemMonitorData/sql/scoreboard.sql"
     fi
     background tds dotnet "$ROOT/stubs/TdsStandIn/bin/Debug/net10.0/TdsStandIn.dll" "$PG"
