@@ -27,6 +27,14 @@ namespace Scoreboard.SystemMonitor.Tests
             DataAccessUtility.SaveStatusSubscription(new SystemStatusSubscription { UserName = user, HostAddress = "board-1", ClientAddress = client });
         }
 
+        static NetworkStatusWatcher NewWatcher()
+        {
+            Settings cfg = Settings.Default;
+            return new NetworkStatusWatcher(
+                cfg.MinutesIntervalBetweenLoop, cfg.SmtpServer, cfg.SmtpAuthenticationEnabled, cfg.SmtpServerUser, cfg.SmtpServerPwd,
+                cfg.EmailFrom, cfg.EmailFromDisplay);
+        }
+
         static string[] WaitForMails(int count)
         {
             for (int i = 0; i < 100 && Hosts.Mails().Length < count; i++)
@@ -45,10 +53,7 @@ namespace Scoreboard.SystemMonitor.Tests
             Subscribe("ann", "normal-client", 0);
             Subscribe("bob", "alarm-client", 6);
 
-            Settings cfg = Settings.Default;
-            using (var watcher = new NetworkStatusWatcher(
-                cfg.MinutesIntervalBetweenLoop, cfg.SmtpServer, cfg.SmtpAuthenticationEnabled, cfg.SmtpServerUser, cfg.SmtpServerPwd,
-                cfg.EmailFrom, cfg.EmailFromDisplay))
+            using (var watcher = NewWatcher())
             {
                 watcher.Start();
                 WaitForMails(2);
@@ -59,7 +64,7 @@ namespace Scoreboard.SystemMonitor.Tests
             string[] mails = Hosts.Mails().OrderBy(m => m.Contains("critical-client")).ToArray();
             Assert.Equal(2, mails.Length);
             Assert.All(mails, m => Assert.Contains("To: \"Ann Lee\" <ann@example.com>", m));
-            Assert.All(mails, m => Assert.Contains("Subject: " + cfg.EmailAlertSubject, m));
+            Assert.All(mails, m => Assert.Contains("Subject: " + Settings.Default.EmailAlertSubject, m));
             Assert.Contains("Host board-1 is not receiving status updates from alarm-client", mails[0]);
             Assert.Contains("Host board-1 is not receiving status updates from critical-client", mails[1]);
         }
@@ -83,6 +88,24 @@ namespace Scoreboard.SystemMonitor.Tests
             Subscribe("ann", "late-client", 6);
             Thread.Sleep(500);
             Assert.Single(Hosts.Mails());
+        }
+
+        [Fact]
+        public void WatcherGoesOnAfterAnUnparsableAddress()
+        {
+            Hosts.Sql("INSERT INTO tblSystemUsers VALUES ('amy', 'Amy', 'Fox', 'amy at example'), ('ann', 'Ann', 'Lee', 'ann@example.com')");
+            Subscribe("amy", "alarm-client", 6);
+
+            using (var watcher = NewWatcher())
+            {
+                watcher.Start();
+                Thread.Sleep(500);
+                // A later pass still mails the next subscriber.
+                Subscribe("ann", "alarm-client", 6);
+                Assert.Single(WaitForMails(1));
+            }
+
+            Assert.Contains("Caught FormatException in Worker Thread Handler", Hosts.EventLog());
         }
 
         [Fact]

@@ -120,6 +120,7 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                 // period later.
                 keepWorking = false;
                 thread = null;
+                sentbox.DisableAutoPurge();
             }
         }
 
@@ -127,9 +128,9 @@ namespace Scoreboard.SystemMonitor.BackgroundService
         {
             Settings cfg = Settings.Default;
 
-            try
+            while(keepWorking)
             {
-                while(keepWorking)
+                try
                 {
                     if (cfg.EnableEmailAlert == true)
                     {
@@ -155,11 +156,20 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                                     info.Computer = host.ClientAddress;
 
                                     // Check, send, then record: the entry is added even when
-                                    // sending failed, since the mailer logs SMTP errors instead of
-                                    // throwing, so that alarm is not retried until purged.
+                                    // sending failed, since the mailer logs SMTP errors and an
+                                    // unparsable address is logged here, so that alarm is not
+                                    // retried until purged.
                                     if (sentbox.Contains(info) == false)
                                     {
-                                        mailer.SendMessage(host.Email, recipient, subject, content);
+                                        try
+                                        {
+                                            mailer.SendMessage(host.Email, recipient, subject, content);
+                                        }
+                                        catch (FormatException ox)
+                                        {
+                                            string log = string.Format("Caught FormatException in Worker Thread Handler.  Error = {0}", ox.Message);
+                                            WindowsEventLog.WriteEvent(log, EventLogEntryType.Error);
+                                        }
                                         sentbox.Insert(info, true);
                                     }
                                 }
@@ -174,17 +184,16 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                         ReportAliveStatus();
                         lastLoopTime = DateTime.Now;
                     }
-
-                    Thread.Sleep(timerPeriod);
                 }
-            }
-            catch (Exception ox)
-            {
-                // Any other exception ends the loop and the thread; the service stays running
-                // without a worker until restarted.
-                string log = string.Format("Caught Exception in Worker Thread Handler.  Error = {0}", ox.Message);
-                WindowsEventLog.WriteEvent(log, EventLogEntryType.Error);
-                WindowsEventLog.WriteEvent("Stopping service because of an unexpected event.", EventLogEntryType.Error);
+                catch (Exception ox)
+                {
+                    // Any other exception, such as a database error, ends this pass only; the
+                    // next one starts after the usual sleep.
+                    string log = string.Format("Caught Exception in Worker Thread Handler.  Error = {0}", ox.Message);
+                    WindowsEventLog.WriteEvent(log, EventLogEntryType.Error);
+                }
+
+                Thread.Sleep(timerPeriod);
             }
         }
 
@@ -201,8 +210,8 @@ namespace Scoreboard.SystemMonitor.BackgroundService
 
         private void Dispose(bool disposing)
         {
-            // The finalizer path passes false and so never touches the thread; the sent box timer
-            // is not stopped here.
+            // The finalizer path passes false and so never touches the thread; Stop also stops the
+            // sent box purge timer.
             if (disposing && thread != null)
             {
                 Stop();
