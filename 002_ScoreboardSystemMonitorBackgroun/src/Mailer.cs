@@ -65,35 +65,39 @@ namespace Scoreboard.SystemMonitor.BackgroundService
                 throw new ArgumentNullException("SendMessage received invalid recipient parameter: it cannot be null or empty");
             }
 
-            MailMessage msg = new MailMessage();
-            // The high priority asks the SMTP server to send this message immediately, if it is set to low priority, the messages would be sent in the next batch session
-            msg.Priority = MailPriority.High;
-            // Delivery failure notices are requested only on failure, so a successful send
-            // produces no bounce mail.
-            msg.DeliveryNotificationOptions = DeliveryNotificationOptions.OnFailure;
-            msg.From = from;
-            msg.To.Add(new MailAddress(recipient, name));
-            msg.IsBodyHtml = false;
-            msg.Subject = subject;
-            msg.Body = content;
-            SendMail(msg);
+            using (MailMessage msg = new MailMessage())
+            {
+                // The high priority asks the SMTP server to send this message immediately, if it is set to low priority, the messages would be sent in the next batch session
+                msg.Priority = MailPriority.High;
+                // Delivery failure notices are requested only on failure, so a successful send
+                // produces no bounce mail.
+                msg.DeliveryNotificationOptions = DeliveryNotificationOptions.OnFailure;
+                msg.From = from;
+                msg.To.Add(new MailAddress(recipient, name));
+                msg.IsBodyHtml = false;
+                msg.Subject = subject;
+                msg.Body = content;
+                SendMail(msg);
+            }
         }
 
         private void SendMail(MailMessage msg)
         {
             try
             {
-                SmtpClient client = new SmtpClient(this.host);
-                // Authentication always turns SSL on as well; a server that takes credentials
-                // without SSL would fail here.
-                if (this.authenticate)
+                using (SmtpClient client = new SmtpClient(this.host))
                 {
-                    client.Credentials = new NetworkCredential(username, password);
-                    client.EnableSsl = true;
+                    // Authentication always turns SSL on as well; a server that takes credentials
+                    // without SSL would fail here.
+                    if (this.authenticate)
+                    {
+                        client.Credentials = new NetworkCredential(username, password);
+                        client.EnableSsl = true;
+                    }
+                    // Only SmtpException and its subclasses are caught; other errors, such as an
+                    // invalid recipient address, reach the caller.
+                    client.Send(msg);
                 }
-                // Only SmtpException and its subclasses are caught; other errors, such as an
-                // invalid recipient address, reach the caller.
-                client.Send(msg);
             }
             catch (SmtpFailedRecipientException ox)
             {
