@@ -38,23 +38,23 @@ namespace Scoreboard.SystemMonitor.Web
 
                 // Status is matched case-insensitively; values other than the three below keep the
                 // default colour.
-                switch ((Convert.ToString(row["Status"]).ToLower()))
+                switch (Convert.ToString(row["Status"]).ToLower())
                 {
                     case "normal":
                         {
-                            ((TableCell)e.Row.Cells[(int)5]).ForeColor = Color.Green;
+                            e.Row.Cells[5].ForeColor = Color.Green;
                             break;
                         }
 
                     case "alarm":
                         {
-                            ((TableCell)e.Row.Cells[(int)5]).ForeColor = Color.OrangeRed;
+                            e.Row.Cells[5].ForeColor = Color.OrangeRed;
                             break;
                         }
 
                     case "critical":
                         {
-                            ((TableCell)e.Row.Cells[(int)5]).ForeColor = Color.Red;
+                            e.Row.Cells[5].ForeColor = Color.Red;
                             break;
                         }
                 }
