@@ -175,7 +175,7 @@ namespace Scoreboard.SystemMonitor.Data
 
                 // All three columns must match. False means no row matched. When the key is not
                 // unique, one call can delete several rows and still return true.
-                return results > 0 ? true : false;
+                return results > 0;
             }
         }
         #endregion
