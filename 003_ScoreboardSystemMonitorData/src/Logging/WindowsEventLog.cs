@@ -28,11 +28,10 @@ namespace Scoreboard.SystemMonitor.Data.Logging
             // installer or service account.
             if (!EventLog.SourceExists(Name))
             {
-            // The source is bound to the log named by company; a source that already exists keeps
-            // whatever log it was first registered with, so changing either value later has no
-            // effect without deleting the source.
-            EventLog.CreateEventSource(Name, company);
-
+                // The source is bound to the log named by company; a source that already exists keeps
+                // whatever log it was first registered with, so changing either value later has no
+                // effect without deleting the source.
+                EventLog.CreateEventSource(Name, company);
             }
         }
 
